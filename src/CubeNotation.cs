@@ -303,3 +303,4 @@ public static class CubeNotation {
         return false;
     }
 }
+public enum NotationParseState { CountingSlices, CheckingTurnType, FindingTurnAngle, FindingSliceWidth }

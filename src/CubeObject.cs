@@ -57,3 +57,5 @@ public class CubeFaceData {
 	public string image = "";
 	public string labelImage = "";
 }
+public enum CubeStyle { Standard, Sharp, Segmented }
+public enum StickerStyle { Stickered, Stickerless, OnlyStickers }

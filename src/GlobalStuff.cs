@@ -30,3 +30,4 @@ public static class GlobalStuff {
 
 
 }
+public enum GlobalState { MainMenu, SessionSelect, Cubing, CubeEdit, SettingsScreen }

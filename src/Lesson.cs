@@ -28,3 +28,4 @@ public class Lesson : ScriptableObject {
 
 
 }
+public enum LearnPageDisplay { Standard }

@@ -351,7 +351,7 @@ public class MagicCube : MonoBehaviour {
             if (!turnAnimation.playedSound) {
                 turnAnimation.playedSound = true;
                 audioSource.clip = SoundList.GetTurnSFX(Mathf.Abs(turnAnimation.turnAngle) > 1);
-                if (CubingSettings.cubeSoundType == CubeSoundType.Standard_90s_Cube) {
+                if (CubingSettings.cubeSoundType == SoundList.CubeSoundType.Standard_90s_Cube) {
                     // Pitch is randomised and raised slightly with the current turn rate, so fast
                     // queues sound higher; volume scales with the turn volume setting.
                     audioSource.pitch = Random.Range(0.8f, 1f) + (0.015f * err);

@@ -18,3 +18,4 @@ public class TurnInstruction {
 
 	public bool silent;
 }
+public enum CubeAxis { Null, X, Y, Z }

@@ -1,0 +1,17 @@
+// Stand-in for the Unity engine's PlayerPrefs, which can't be had here: an in-memory key/value
+// store that gives the default for a missing key.
+using System.Collections.Generic;
+
+namespace UnityEngine {
+    public static class PlayerPrefs {
+        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public static float GetFloat(string key, float defaultValue) => values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
+        public static int GetInt(string key, int defaultValue) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+        public static string GetString(string key, string defaultValue) => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+        public static void SetFloat(string key, float value) => values[key] = value;
+        public static void SetInt(string key, int value) => values[key] = value;
+        public static void SetString(string key, string value) => values[key] = value;
+        public static void DeleteAll() => values.Clear();
+    }
+}

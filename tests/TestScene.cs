@@ -1,0 +1,29 @@
+using UnityEngine;
+using Xunit;
+
+// The scene and the program's settings are shared state, so the tests take turns.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Builds the example's scene afresh, with a cube of the given size, and plays its first frame.
+/// </summary>
+static class TestScene {
+    public const float frameTime = 1f / 60;
+
+    public static MagicCube Start(int size = 3, GlobalState state = GlobalState.Cubing) {
+        Engine.Reset();
+        PlayerPrefs.DeleteAll();
+        GlobalStuff.state = state;
+        MagicCube cube = Scene.Build();
+        cube.cubeTemplate.size = size;
+        Engine.PlayFrame(frameTime);
+        return cube;
+    }
+
+    public static string Face(MagicCube cube, int face) => string.Join("|", Program.FaceRows(cube, face));
+
+    public static void Play(MagicCube cube, string algorithm) {
+        cube.AddAlgorithm(algorithm);
+        Program.PlayUntilStill(cube);
+    }
+}
