@@ -90,7 +90,7 @@ public static class Scene {
 
     static GameObject Model(string name) {
         GameObject model = new GameObject(name);
-        model.AddComponent<Renderer>();
+        model.AddComponent<Renderer>().material = new Material { name = name };
         return model;
     }
 

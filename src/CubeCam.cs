@@ -80,10 +80,10 @@ public class CubeCam : MonoBehaviour
 		Vector3 localPos2 = new Vector3(0.5f, -0.5f, 0.5f) * size;
 		Vector3 localPos3 = new Vector3(-0.5f, 0.5f, 0.5f) * size;
 		Vector3 localPos4 = new Vector3(0.5f, 0.5f, 0.5f) * size;
-		Vector3 localPos5 = new Vector3(-0.5f, -0.5f, 0.5f) * size;
-		Vector3 localPos6 = new Vector3(0.5f, -0.5f, 0.5f) * size;
-		Vector3 localPos7 = new Vector3(-0.5f, 0.5f, 0.5f) * size;
-		Vector3 localPos8 = new Vector3(0.5f, 0.5f, 0.5f) * size;
+		Vector3 localPos5 = new Vector3(-0.5f, -0.5f, -0.5f) * size;
+		Vector3 localPos6 = new Vector3(0.5f, -0.5f, -0.5f) * size;
+		Vector3 localPos7 = new Vector3(-0.5f, 0.5f, -0.5f) * size;
+		Vector3 localPos8 = new Vector3(0.5f, 0.5f, -0.5f) * size;
 		num3 = CalcDist(helper.InverseTransformPoint(localPos), num, num2, num3);
 		num3 = CalcDist(helper.InverseTransformPoint(localPos2), num, num2, num3);
 		num3 = CalcDist(helper.InverseTransformPoint(localPos3), num, num2, num3);

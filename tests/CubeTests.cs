@@ -73,7 +73,7 @@ public class CubeTests {
         Assert.True(cube.solvedState);
 
         cube.cubeTemplate.faces[0].superCubeOrientation = true;
-        cube.BuildCube();
+        TestScene.Rebuild(cube);
         TestScene.Play(cube, centreTwist);
         Assert.False(cube.solvedState);
         TestScene.Play(cube, centreTwist);

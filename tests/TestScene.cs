@@ -20,6 +20,14 @@ static class TestScene {
         return cube;
     }
 
+    /// <summary>
+    /// Builds the cube again from its template, as the program does, and plays a frame.
+    /// </summary>
+    public static void Rebuild(MagicCube cube) {
+        cube.buildNewCube = true;
+        Engine.PlayFrame(frameTime);
+    }
+
     public static string Face(MagicCube cube, int face) => string.Join("|", Program.FaceRows(cube, face));
 
     public static void Play(MagicCube cube, string algorithm) {
