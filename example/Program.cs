@@ -8,7 +8,7 @@ using UnityEngine;
 /// Usage: dotnet run --project example -- SIZE "ALGORITHM"
 /// </summary>
 public static class Program {
-    const float frameTime = 1f / 60;
+    public const float frameTime = 1f / 60;
 
     public static void Main(string[] args) {
         int size = args.Length > 0 ? int.Parse(args[0]) : 3;

@@ -92,7 +92,7 @@ public class BuildTests {
     public void UnbuildCubeEmptiesTheCube() {
         MagicCube cube = TestScene.Start();
         cube.UnbuildCube();
-        Engine.PlayFrame(TestScene.frameTime);
+        Engine.PlayFrame(Program.frameTime);
         Assert.Empty(cube.transform);
         Assert.Equal(0, cube.cubeSize);
         Assert.False(cube.IsTurning());

@@ -110,12 +110,12 @@ public class CubeTests {
         MagicCube cube = TestScene.Start();
         Session.activeSession.sessionUI.SetScrambleTexts("R U");
         cube.AddAlgorithm("R U");
-        Engine.PlayFrame(TestScene.frameTime);
+        Engine.PlayFrame(Program.frameTime);
         cube.ResetCube();
         Assert.False(cube.IsTurning());
         Assert.True(cube.solvedState);
         Assert.Equal("", Session.activeSession.sessionUI.scrambleTexts[0].text);
-        Engine.PlayFrame(TestScene.frameTime);
+        Engine.PlayFrame(Program.frameTime);
         Assert.Equal("1 1 1|1 1 1|1 1 1", TestScene.Face(cube, 1));
     }
 

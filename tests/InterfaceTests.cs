@@ -10,7 +10,7 @@ public class InterfaceTests {
         TestScene.Start();
         ErrorDisplay.ShowError("first");
         ErrorDisplay.ShowError("second");
-        Engine.PlayFrame(TestScene.frameTime);
+        Engine.PlayFrame(Program.frameTime);
         Assert.True(ErrorDisplay.instance.errorText.enabled);
         Assert.Equal("first\nsecond\n", ErrorDisplay.instance.errorText.text);
         Program.PlayFrames(2.1f);

@@ -8,15 +8,13 @@ using Xunit;
 /// Builds the example's scene afresh, with a cube of the given size, and plays its first frame.
 /// </summary>
 static class TestScene {
-    public const float frameTime = 1f / 60;
-
     public static MagicCube Start(int size = 3, GlobalState state = GlobalState.Cubing) {
         Engine.Reset();
         PlayerPrefs.DeleteAll();
         GlobalStuff.state = state;
         MagicCube cube = Scene.Build();
         cube.cubeTemplate.size = size;
-        Engine.PlayFrame(frameTime);
+        Engine.PlayFrame(Program.frameTime);
         return cube;
     }
 
@@ -25,7 +23,7 @@ static class TestScene {
     /// </summary>
     public static void Rebuild(MagicCube cube) {
         cube.buildNewCube = true;
-        Engine.PlayFrame(frameTime);
+        Engine.PlayFrame(Program.frameTime);
     }
 
     public static string Face(MagicCube cube, int face) => string.Join("|", Program.FaceRows(cube, face));

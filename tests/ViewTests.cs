@@ -20,7 +20,7 @@ public class ViewTests {
         Session.activeSession.viewDragging = true;
         Sinput.SetAxis("Look Horizontal", 5, false);
         for (int i = 0; i < 10; i++) {
-            Engine.PlayFrame(TestScene.frameTime);
+            Engine.PlayFrame(Program.frameTime);
         }
         Sinput.SetAxis("Look Horizontal", 0, false);
         Assert.Equal(50, Quaternion.Angle(Quaternion.identity, cube.transform.rotation), 1);
@@ -36,7 +36,7 @@ public class ViewTests {
     public void StickFlickSettlesOnARestingOrientation() {
         MagicCube cube = TestScene.Start();
         Sinput.SetAxis("Look Horizontal", 0.5f, true);
-        Engine.PlayFrame(TestScene.frameTime);
+        Engine.PlayFrame(Program.frameTime);
         Sinput.SetAxis("Look Horizontal", 0, true);
         Assert.Equal(50, Quaternion.Angle(Quaternion.identity, cube.transform.rotation), 1);
         Program.PlayFrames(2);
@@ -77,10 +77,10 @@ public class ViewTests {
 
         Screen.width = 1080;
         Screen.height = 1920;
-        Engine.PlayFrame(TestScene.frameTime);
+        Engine.PlayFrame(Program.frameTime);
         Assert.InRange(camera.position.magnitude, 12.01f, 13);
         GlobalStuff.state = GlobalState.SettingsScreen;
-        Engine.PlayFrame(TestScene.frameTime);
+        Engine.PlayFrame(Program.frameTime);
         Assert.Equal(16, camera.position.magnitude, 3);
     }
 
@@ -88,7 +88,7 @@ public class ViewTests {
     public void FocusPutsTheWholeCubeInView() {
         MagicCube cube = TestScene.Start(3);
         CubingSettings.restingViewAngle = Vector2.zero;
-        Engine.PlayFrame(TestScene.frameTime);
+        Engine.PlayFrame(Program.frameTime);
         CubingSettings.restingViewAngle = new Vector2(25, -30);
         Camera camera = Camera.main;
         camera.GetComponent<CubeCam>().FocusCameraOnGameObjectsPerfectly();
@@ -108,7 +108,7 @@ public class ViewTests {
         Assert.Equal(new Vector3(0, -2.49f, 0), shadow.position);
         Assert.Equal(Vector3.one * 6, shadow.localScale);
         shadow.position = Vector3.zero;
-        Engine.PlayFrame(TestScene.frameTime);
+        Engine.PlayFrame(Program.frameTime);
         Assert.Equal(Vector3.zero, shadow.position);
 
         cube.cubeTemplate.size = 5;

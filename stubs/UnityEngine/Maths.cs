@@ -134,10 +134,10 @@ namespace UnityEngine {
             }
         }
 
-        // Radians to degrees in [0, 360); a rounding error just under 360 counts as 0.
+        // Radians to degrees in [0, 360); -0 and a rounding error just under 360 count as 0.
         static float Wrap(double radians) {
             double d = radians * Mathf.Rad2Deg % 360;
-            if (d < 0) {
+            if (d <= 0) {
                 d += 360;
             }
             return d > 360 - 1e-3 ? 0 : (float)d;

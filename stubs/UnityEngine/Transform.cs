@@ -89,8 +89,6 @@ namespace UnityEngine {
             rotation = q * rotation;
         }
 
-        public int childCount => children.Count;
-
         /// <summary>
         /// Gives the children as they are when the loop starts.
         /// </summary>
