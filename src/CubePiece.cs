@@ -199,17 +199,16 @@ public class CubePiece : MonoBehaviour
 
     public void PlaceAtPositionAndAngle()
     {
-        // Writes the cached pose back. position is read as local here, while SetPositionAndAngle
-        // stores the world position.
+        // Writes the cached pose back.
         transform.localPosition = position;
-        transform.eulerAngles = angles;
+        transform.localEulerAngles = angles;
     }
 
     public void SetPositionAndAngle()
     {
 
-        position = transform.position;
-        angles = transform.eulerAngles;
+        position = transform.localPosition;
+        angles = transform.localEulerAngles;
 
     }
 

@@ -67,6 +67,7 @@ public static class CubingSettings {
         cubeSoundType = (SoundList.CubeSoundType)Prefs.GetInt("cubeSoundType", (int)cubeSoundType);
 
         //cube
+        viewReturn = Prefs.GetInt("viewReturn", 1) == 1;
         reorientInputs = Prefs.GetInt("reorientInputs", 1) == 1;
         cornerClicksAreFaceTurns = Prefs.GetInt("cornerClicksAreFaceTurns", 0) == 1;
         lightBackground = Prefs.GetInt("lightBackground", 1) == 1;
@@ -95,6 +96,7 @@ public static class CubingSettings {
 
         scrambleFactor = Prefs.GetInt("scrambleFactor", scrambleFactor);
         multiplyScrambleFactorByCubeSize = Prefs.GetInt("multiplyScrambleFactorByCubeSize", 1) == 1;
+        outerSliceTurns = Prefs.GetInt("outerSliceTurns", 1) == 1;
         innerSliceTurns = Prefs.GetInt("innerSliceTurns", 1) == 1;
         outerBlockTurns = Prefs.GetInt("outerBlockTurns", 1) == 1;
         variableBlockSize = Prefs.GetInt("variableBlockSize", 1) == 1;
@@ -123,6 +125,10 @@ public static class CubingSettings {
         Prefs.SetInt("cubeSoundType", (int)cubeSoundType);
 
         //cube
+        Prefs.SetInt("viewReturn", 0);
+        if (viewReturn)
+            Prefs.SetInt("viewReturn", 1);
+
         Prefs.SetInt("reorientInputs", 0);
         if (reorientInputs)
             Prefs.SetInt("reorientInputs", 1);
@@ -171,6 +177,10 @@ public static class CubingSettings {
         Prefs.SetInt("multiplyScrambleFactorByCubeSize", 0);
         if (multiplyScrambleFactorByCubeSize)
             Prefs.SetInt("multiplyScrambleFactorByCubeSize", 1);
+
+        Prefs.SetInt("outerSliceTurns", 0);
+        if (outerSliceTurns)
+            Prefs.SetInt("outerSliceTurns", 1);
 
         Prefs.SetInt("innerSliceTurns", 0);
         if (innerSliceTurns)

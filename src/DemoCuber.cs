@@ -22,7 +22,7 @@ public class DemoCuber : MonoBehaviour {
     }
 
     void AddAlgorithm(string algo) {
-        currentAlgo = algo.Split(' ');
+        currentAlgo = algo.Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
         currentAlgoindex = 0;
     }
 

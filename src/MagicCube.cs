@@ -446,9 +446,8 @@ public class MagicCube : MonoBehaviour {
         }
     }
     public void AddAlgorithm(string algo) {
-        // Moves are split on single spaces, so double spaces give empty entries that still go into
-        // the queue.
-        string[] moves = algo.Split(' ');
+        // Moves are split on spaces; empty entries from double or trailing spaces are dropped.
+        string[] moves = algo.Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
         for (int i = 0; i < moves.Length; i++) {
             AddTurn(moves[i]);
         }
@@ -674,6 +673,10 @@ public class MagicCube : MonoBehaviour {
         // A start value of 2000 on each axis marks that no reference orientation has been taken
         // yet; real angles stay far below the 1000 test.
         Vector3 startOrientation = Vector3.one*2000;
+        // An unbuilt cube has no faces to check, so it keeps its last state.
+        if (cubeSize == 0) {
+            return solvedState;
+        }
         for (int x = 0; x < cubeSize; x++) {
             for (int y = 0; y < cubeSize; y++) {
                 faceValue = cubePieces[x, y, hackySlice].GetFaceValue(Vector3.back);

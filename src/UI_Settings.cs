@@ -26,6 +26,7 @@ public class UI_Settings : MonoBehaviour {
     public Dropdown cubeSoundType;
 
     //cube
+    public Toggle viewReturn;
     public Toggle reorientInputs;
     public Toggle cornerClicksAreFaceTurns;
     public Toggle lightBackground;
@@ -52,6 +53,7 @@ public class UI_Settings : MonoBehaviour {
     public InputField macroAlg10;
     public Slider scrambleFactor;
     public Toggle multiplyScrambleFactorByCubeSize;
+    public Toggle outerSliceTurns;
     public Toggle innerSliceTurns;
     public Toggle outerBlockTurns;
     public Toggle variableBlockSize;
@@ -67,6 +69,7 @@ public class UI_Settings : MonoBehaviour {
         Bind(turnVolume.onValueChanged, v => CubingSettings.turnVolume = v);
         Bind(cubeSoundType.onValueChanged, v => CubingSettings.cubeSoundType = (SoundList.CubeSoundType)v);
 
+        Bind(viewReturn.onValueChanged, v => CubingSettings.viewReturn = v);
         Bind(reorientInputs.onValueChanged, v => CubingSettings.reorientInputs = v);
         Bind(cornerClicksAreFaceTurns.onValueChanged, v => CubingSettings.cornerClicksAreFaceTurns = v);
         Bind(lightBackground.onValueChanged, v => CubingSettings.lightBackground = v);
@@ -91,6 +94,7 @@ public class UI_Settings : MonoBehaviour {
         Bind(macroAlg10.onValueChanged, v => CubingSettings.alg10 = v);
         Bind(scrambleFactor.onValueChanged, v => CubingSettings.scrambleFactor = Mathf.RoundToInt(v));
         Bind(multiplyScrambleFactorByCubeSize.onValueChanged, v => CubingSettings.multiplyScrambleFactorByCubeSize = v);
+        Bind(outerSliceTurns.onValueChanged, v => CubingSettings.outerSliceTurns = v);
         Bind(innerSliceTurns.onValueChanged, v => CubingSettings.innerSliceTurns = v);
         Bind(outerBlockTurns.onValueChanged, v => CubingSettings.outerBlockTurns = v);
         Bind(variableBlockSize.onValueChanged, v => CubingSettings.variableBlockSize = v);
@@ -115,6 +119,7 @@ public class UI_Settings : MonoBehaviour {
         turnVolume.value = CubingSettings.turnVolume;
         cubeSoundType.value = (int)CubingSettings.cubeSoundType;
 
+        viewReturn.isOn = CubingSettings.viewReturn;
         reorientInputs.isOn = CubingSettings.reorientInputs;
         cornerClicksAreFaceTurns.isOn = CubingSettings.cornerClicksAreFaceTurns;
         lightBackground.isOn = CubingSettings.lightBackground;
@@ -139,6 +144,7 @@ public class UI_Settings : MonoBehaviour {
         macroAlg10.text = CubingSettings.alg10;
         scrambleFactor.value = CubingSettings.scrambleFactor;
         multiplyScrambleFactorByCubeSize.isOn = CubingSettings.multiplyScrambleFactorByCubeSize;
+        outerSliceTurns.isOn = CubingSettings.outerSliceTurns;
         innerSliceTurns.isOn = CubingSettings.innerSliceTurns;
         outerBlockTurns.isOn = CubingSettings.outerBlockTurns;
         variableBlockSize.isOn = CubingSettings.variableBlockSize;

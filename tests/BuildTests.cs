@@ -96,6 +96,8 @@ public class BuildTests {
         Assert.Empty(cube.transform);
         Assert.Equal(0, cube.cubeSize);
         Assert.False(cube.IsTurning());
+        cube.ResetCube();
+        Assert.Empty(cube.transform);
     }
 
     [Fact]

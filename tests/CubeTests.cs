@@ -66,6 +66,22 @@ public class CubeTests {
     }
 
     [Fact]
+    public void TurnsKeepTheirPlaceWhenTheCubeIsMovedOrViewed() {
+        MagicCube cube = TestScene.Start();
+        cube.transform.position = new Vector3(0, 0, 5);
+        TestScene.Play(cube, "R U");
+        Assert.Equal("0 0 0|0 0 0|1 1 1", TestScene.Face(cube, 0));
+        TestScene.Play(cube, "U' R'");
+        Assert.True(cube.solvedState);
+
+        cube.cubeAngle = new Vector3(0, 90, 0);
+        Engine.PlayFrame(Program.frameTime);
+        cube.AddTurn("R", false, true);
+        TestScene.Play(cube, "R'");
+        Assert.True(cube.solvedState);
+    }
+
+    [Fact]
     public void SupercubeFaceNeedsMatchingOrientation() {
         const string centreTwist = "U R L U2 R' L' U R L U2 R' L'";
         MagicCube cube = TestScene.Start();
@@ -97,7 +113,9 @@ public class CubeTests {
     [Fact]
     public void UnscrambleUndoesEverything() {
         MagicCube cube = TestScene.Start();
-        TestScene.Play(cube, "R U2 Rw' X");
+        cube.AddAlgorithm(" R U2  Rw' X ");
+        Assert.False(cube.isUnscrambling());
+        Program.PlayUntilStill(cube);
         cube.Unscramble();
         Assert.True(cube.isUnscrambling());
         Program.PlayUntilStill(cube);

@@ -51,7 +51,9 @@ public class InterfaceTests {
         Prefs.SetInt("timerEnabled", 0);
         Prefs.SetInt("cubeSoundType", 1);
         Prefs.SetString("macroAlg3", "R2");
+        Prefs.SetInt("viewReturn", 0);
         CubingSettings.LoadSettings();
+        Assert.False(CubingSettings.viewReturn || screen.viewReturn.isOn);
         Assert.Equal((7f, false, SoundList.CubeSoundType.Standard_90s_Cube, "R2"),
             (CubingSettings.turnSpeed, CubingSettings.timerEnabled, CubingSettings.cubeSoundType, CubingSettings.alg3));
         Assert.Equal((7f, false, 1, "R2"), (screen.turnSpeed.value, screen.timerEnabled.isOn, screen.cubeSoundType.value, screen.macroAlg3.text));
@@ -61,6 +63,8 @@ public class InterfaceTests {
         screen.inspectionTime.value = 8;
         Assert.Equal(0.25f, Prefs.GetFloat("turnVolume", -1));
         Assert.Equal(8, Prefs.GetInt("inspectionTime", -1));
+        screen.outerSliceTurns.isOn = false;
+        Assert.Equal(0, Prefs.GetInt("outerSliceTurns", -1));
         Assert.Equal(1, Prefs.GetFloat("uiScale", -1));
 
         PlayerPrefs.DeleteAll();
@@ -70,6 +74,8 @@ public class InterfaceTests {
         CubingSettings.alg3 = "L' U2 L U L' U L";
         CubingSettings.turnVolume = 1;
         CubingSettings.inspectionTime = 15;
+        CubingSettings.viewReturn = true;
+        CubingSettings.outerSliceTurns = true;
     }
 
     [Fact]

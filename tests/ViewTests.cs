@@ -60,10 +60,12 @@ public class ViewTests {
             Assert.False(held.IsTurning());
         }
         MagicCube cube = TestScene.Start(3, GlobalState.MainMenu);
+        UnityEngine.Object.FindObjectOfType<DemoCuber>().algorithms = new[] { "R  U WAIT " };
         Program.PlayFrames(2.8f);
         Assert.False(cube.IsTurning());
         Program.PlayFrames(0.4f);
         Assert.True(cube.IsTurning());
+        Program.PlayFrames(4);
     }
 
     [Fact]
