@@ -665,6 +665,11 @@ public class MagicCube : MonoBehaviour {
         // There's room for speeding up this function, and probably need to be careful about false positives with
         // supercubes
 
+        // An unbuilt cube has no faces to check, so it keeps its last state.
+        if (cubeSize == 0) {
+            return solvedState;
+        }
+
         // Detect front face
         int faceValue = -1;
         Vector3 superOrientation;
@@ -673,10 +678,6 @@ public class MagicCube : MonoBehaviour {
         // A start value of 2000 on each axis marks that no reference orientation has been taken
         // yet; real angles stay far below the 1000 test.
         Vector3 startOrientation = Vector3.one*2000;
-        // An unbuilt cube has no faces to check, so it keeps its last state.
-        if (cubeSize == 0) {
-            return solvedState;
-        }
         for (int x = 0; x < cubeSize; x++) {
             for (int y = 0; y < cubeSize; y++) {
                 faceValue = cubePieces[x, y, hackySlice].GetFaceValue(Vector3.back);

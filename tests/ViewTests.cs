@@ -66,6 +66,7 @@ public class ViewTests {
         Program.PlayFrames(0.4f);
         Assert.True(cube.IsTurning());
         Program.PlayFrames(4);
+        Assert.True(cube.IsTurning());
     }
 
     [Fact]
