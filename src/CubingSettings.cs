@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds user settings in memory with their defaults, loaded from and saved to Prefs under fixed
-/// key names.
+/// Holds user settings in memory with their defaults, loaded from and saved to PlayerPrefs under
+/// fixed key names.
 /// </summary>
 public static class CubingSettings {
     //interface
@@ -61,47 +61,47 @@ public static class CubingSettings {
     public static void LoadSettings() {
         loading = true;
         //interface
-        uiScale = Prefs.GetFloat("uiScale", uiScale);
-        turnSpeed = Prefs.GetFloat("turnSpeed", turnSpeed);
-        turnVolume = Prefs.GetFloat("turnVolume", turnVolume);
-        cubeSoundType = (SoundList.CubeSoundType)Prefs.GetInt("cubeSoundType", (int)cubeSoundType);
+        uiScale = PlayerPrefs.GetFloat("uiScale", uiScale);
+        turnSpeed = PlayerPrefs.GetFloat("turnSpeed", turnSpeed);
+        turnVolume = PlayerPrefs.GetFloat("turnVolume", turnVolume);
+        cubeSoundType = (SoundList.CubeSoundType)PlayerPrefs.GetInt("cubeSoundType", (int)cubeSoundType);
 
         //cube
-        viewReturn = Prefs.GetInt("viewReturn", 1) == 1;
-        reorientInputs = Prefs.GetInt("reorientInputs", 1) == 1;
-        cornerClicksAreFaceTurns = Prefs.GetInt("cornerClicksAreFaceTurns", 0) == 1;
-        lightBackground = Prefs.GetInt("lightBackground", 1) == 1;
-        maskLargeCubeInteriors = Prefs.GetInt("maskLargeCubeInteriors", 0) == 1;
+        viewReturn = PlayerPrefs.GetInt("viewReturn", 1) == 1;
+        reorientInputs = PlayerPrefs.GetInt("reorientInputs", 1) == 1;
+        cornerClicksAreFaceTurns = PlayerPrefs.GetInt("cornerClicksAreFaceTurns", 0) == 1;
+        lightBackground = PlayerPrefs.GetInt("lightBackground", 1) == 1;
+        maskLargeCubeInteriors = PlayerPrefs.GetInt("maskLargeCubeInteriors", 0) == 1;
 
-        restingViewAngle.x = Prefs.GetFloat("restingViewAngleX", restingViewAngle.x);
-        restingViewAngle.y = Prefs.GetFloat("restingViewAngleY", restingViewAngle.y);
+        restingViewAngle.x = PlayerPrefs.GetFloat("restingViewAngleX", restingViewAngle.x);
+        restingViewAngle.y = PlayerPrefs.GetFloat("restingViewAngleY", restingViewAngle.y);
 
         //timer
-        timerEnabled = Prefs.GetInt("timerEnabled", 1) == 1;
-        inspectionTime = Prefs.GetInt("inspectionTime", inspectionTime);
-        timerDecimalPlaces = Prefs.GetInt("timerDecimalPlaces", timerDecimalPlaces);
-        displayScrambles = Prefs.GetInt("displayScrambles", 0) == 1;
+        timerEnabled = PlayerPrefs.GetInt("timerEnabled", 1) == 1;
+        inspectionTime = PlayerPrefs.GetInt("inspectionTime", inspectionTime);
+        timerDecimalPlaces = PlayerPrefs.GetInt("timerDecimalPlaces", timerDecimalPlaces);
+        displayScrambles = PlayerPrefs.GetInt("displayScrambles", 0) == 1;
 
         //scrambling
-        alg1 = Prefs.GetString("macroAlg1", alg1);
-        alg2 = Prefs.GetString("macroAlg2", alg2);
-        alg3 = Prefs.GetString("macroAlg3", alg3);
-        alg4 = Prefs.GetString("macroAlg4", alg4);
-        alg5 = Prefs.GetString("macroAlg5", alg5);
-        alg6 = Prefs.GetString("macroAlg6", alg6);
-        alg7 = Prefs.GetString("macroAlg7", alg7);
-        alg8 = Prefs.GetString("macroAlg8", alg8);
-        alg9 = Prefs.GetString("macroAlg9", alg9);
-        alg10 = Prefs.GetString("macroAlg10", alg10);
+        alg1 = PlayerPrefs.GetString("macroAlg1", alg1);
+        alg2 = PlayerPrefs.GetString("macroAlg2", alg2);
+        alg3 = PlayerPrefs.GetString("macroAlg3", alg3);
+        alg4 = PlayerPrefs.GetString("macroAlg4", alg4);
+        alg5 = PlayerPrefs.GetString("macroAlg5", alg5);
+        alg6 = PlayerPrefs.GetString("macroAlg6", alg6);
+        alg7 = PlayerPrefs.GetString("macroAlg7", alg7);
+        alg8 = PlayerPrefs.GetString("macroAlg8", alg8);
+        alg9 = PlayerPrefs.GetString("macroAlg9", alg9);
+        alg10 = PlayerPrefs.GetString("macroAlg10", alg10);
 
-        scrambleFactor = Prefs.GetInt("scrambleFactor", scrambleFactor);
-        multiplyScrambleFactorByCubeSize = Prefs.GetInt("multiplyScrambleFactorByCubeSize", 1) == 1;
-        outerSliceTurns = Prefs.GetInt("outerSliceTurns", 1) == 1;
-        innerSliceTurns = Prefs.GetInt("innerSliceTurns", 1) == 1;
-        outerBlockTurns = Prefs.GetInt("outerBlockTurns", 1) == 1;
-        variableBlockSize = Prefs.GetInt("variableBlockSize", 1) == 1;
+        scrambleFactor = PlayerPrefs.GetInt("scrambleFactor", scrambleFactor);
+        multiplyScrambleFactorByCubeSize = PlayerPrefs.GetInt("multiplyScrambleFactorByCubeSize", 1) == 1;
+        outerSliceTurns = PlayerPrefs.GetInt("outerSliceTurns", 1) == 1;
+        innerSliceTurns = PlayerPrefs.GetInt("innerSliceTurns", 1) == 1;
+        outerBlockTurns = PlayerPrefs.GetInt("outerBlockTurns", 1) == 1;
+        variableBlockSize = PlayerPrefs.GetInt("variableBlockSize", 1) == 1;
 
-        fullCubeRotations = Prefs.GetInt("fullCubeRotations", 0) == 1;
+        fullCubeRotations = PlayerPrefs.GetInt("fullCubeRotations", 0) == 1;
 
         // Refreshing the UI can call SaveSettings, which is why loading is still true at this
         // point.
@@ -119,83 +119,83 @@ public static class CubingSettings {
             return;
         
         //interface
-        Prefs.SetFloat("uiScale", uiScale);
-        Prefs.SetFloat("turnSpeed", turnSpeed);
-        Prefs.SetFloat("turnVolume", turnVolume);
-        Prefs.SetInt("cubeSoundType", (int)cubeSoundType);
+        PlayerPrefs.SetFloat("uiScale", uiScale);
+        PlayerPrefs.SetFloat("turnSpeed", turnSpeed);
+        PlayerPrefs.SetFloat("turnVolume", turnVolume);
+        PlayerPrefs.SetInt("cubeSoundType", (int)cubeSoundType);
 
         //cube
-        Prefs.SetInt("viewReturn", 0);
+        PlayerPrefs.SetInt("viewReturn", 0);
         if (viewReturn)
-            Prefs.SetInt("viewReturn", 1);
+            PlayerPrefs.SetInt("viewReturn", 1);
 
-        Prefs.SetInt("reorientInputs", 0);
+        PlayerPrefs.SetInt("reorientInputs", 0);
         if (reorientInputs)
-            Prefs.SetInt("reorientInputs", 1);
+            PlayerPrefs.SetInt("reorientInputs", 1);
 
-        Prefs.SetInt("cornerClicksAreFaceTurns", 0);
+        PlayerPrefs.SetInt("cornerClicksAreFaceTurns", 0);
         if (cornerClicksAreFaceTurns)
-            Prefs.SetInt("cornerClicksAreFaceTurns", 1);
+            PlayerPrefs.SetInt("cornerClicksAreFaceTurns", 1);
 
-        Prefs.SetInt("lightBackground", 0);
+        PlayerPrefs.SetInt("lightBackground", 0);
         if (lightBackground)
-            Prefs.SetInt("lightBackground", 1);
+            PlayerPrefs.SetInt("lightBackground", 1);
 
-        Prefs.SetInt("maskLargeCubeInteriors", 0);
+        PlayerPrefs.SetInt("maskLargeCubeInteriors", 0);
         if (maskLargeCubeInteriors)
-            Prefs.SetInt("maskLargeCubeInteriors", 1);
+            PlayerPrefs.SetInt("maskLargeCubeInteriors", 1);
 
-        Prefs.SetFloat("restingViewAngleX", restingViewAngle.x);
-        Prefs.SetFloat("restingViewAngleY", restingViewAngle.y);
+        PlayerPrefs.SetFloat("restingViewAngleX", restingViewAngle.x);
+        PlayerPrefs.SetFloat("restingViewAngleY", restingViewAngle.y);
 
         //timer
-        Prefs.SetInt("timerEnabled", 0);
+        PlayerPrefs.SetInt("timerEnabled", 0);
         if (timerEnabled)
-            Prefs.SetInt("timerEnabled", 1);
+            PlayerPrefs.SetInt("timerEnabled", 1);
 
-        Prefs.SetInt("inspectionTime", inspectionTime);
-        Prefs.SetInt("timerDecimalPlaces", timerDecimalPlaces);
+        PlayerPrefs.SetInt("inspectionTime", inspectionTime);
+        PlayerPrefs.SetInt("timerDecimalPlaces", timerDecimalPlaces);
 
-        Prefs.SetInt("displayScrambles", 0);
+        PlayerPrefs.SetInt("displayScrambles", 0);
         if (displayScrambles)
-            Prefs.SetInt("displayScrambles", 1);
+            PlayerPrefs.SetInt("displayScrambles", 1);
 
         //scrambling
-        Prefs.SetString("macroAlg1", alg1);
-        Prefs.SetString("macroAlg2", alg2);
-        Prefs.SetString("macroAlg3", alg3);
-        Prefs.SetString("macroAlg4", alg4);
-        Prefs.SetString("macroAlg5", alg5);
-        Prefs.SetString("macroAlg6", alg6);
-        Prefs.SetString("macroAlg7", alg7);
-        Prefs.SetString("macroAlg8", alg8);
-        Prefs.SetString("macroAlg9", alg9);
-        Prefs.SetString("macroAlg10", alg10);
+        PlayerPrefs.SetString("macroAlg1", alg1);
+        PlayerPrefs.SetString("macroAlg2", alg2);
+        PlayerPrefs.SetString("macroAlg3", alg3);
+        PlayerPrefs.SetString("macroAlg4", alg4);
+        PlayerPrefs.SetString("macroAlg5", alg5);
+        PlayerPrefs.SetString("macroAlg6", alg6);
+        PlayerPrefs.SetString("macroAlg7", alg7);
+        PlayerPrefs.SetString("macroAlg8", alg8);
+        PlayerPrefs.SetString("macroAlg9", alg9);
+        PlayerPrefs.SetString("macroAlg10", alg10);
 
-        Prefs.SetInt("scrambleFactor", scrambleFactor);
+        PlayerPrefs.SetInt("scrambleFactor", scrambleFactor);
 
-        Prefs.SetInt("multiplyScrambleFactorByCubeSize", 0);
+        PlayerPrefs.SetInt("multiplyScrambleFactorByCubeSize", 0);
         if (multiplyScrambleFactorByCubeSize)
-            Prefs.SetInt("multiplyScrambleFactorByCubeSize", 1);
+            PlayerPrefs.SetInt("multiplyScrambleFactorByCubeSize", 1);
 
-        Prefs.SetInt("outerSliceTurns", 0);
+        PlayerPrefs.SetInt("outerSliceTurns", 0);
         if (outerSliceTurns)
-            Prefs.SetInt("outerSliceTurns", 1);
+            PlayerPrefs.SetInt("outerSliceTurns", 1);
 
-        Prefs.SetInt("innerSliceTurns", 0);
+        PlayerPrefs.SetInt("innerSliceTurns", 0);
         if (innerSliceTurns)
-            Prefs.SetInt("innerSliceTurns", 1);
+            PlayerPrefs.SetInt("innerSliceTurns", 1);
 
-        Prefs.SetInt("outerBlockTurns", 0);
+        PlayerPrefs.SetInt("outerBlockTurns", 0);
         if (outerBlockTurns)
-            Prefs.SetInt("outerBlockTurns", 1);
+            PlayerPrefs.SetInt("outerBlockTurns", 1);
 
-        Prefs.SetInt("variableBlockSize", 0);
+        PlayerPrefs.SetInt("variableBlockSize", 0);
         if (variableBlockSize)
-            Prefs.SetInt("variableBlockSize", 1);
+            PlayerPrefs.SetInt("variableBlockSize", 1);
 
-        Prefs.SetInt("fullCubeRotations", 0);
+        PlayerPrefs.SetInt("fullCubeRotations", 0);
         if (fullCubeRotations)
-            Prefs.SetInt("fullCubeRotations", 1);
+            PlayerPrefs.SetInt("fullCubeRotations", 1);
     }
 }

@@ -47,25 +47,25 @@ public class InterfaceTests {
     public void SettingsLoadIntoTheScreenAndAChangeSaves() {
         TestScene.Start();
         UI_Settings screen = UI_Settings.instance;
-        Prefs.SetFloat("turnSpeed", 7);
-        Prefs.SetInt("timerEnabled", 0);
-        Prefs.SetInt("cubeSoundType", 1);
-        Prefs.SetString("macroAlg3", "R2");
-        Prefs.SetInt("viewReturn", 0);
+        PlayerPrefs.SetFloat("turnSpeed", 7);
+        PlayerPrefs.SetInt("timerEnabled", 0);
+        PlayerPrefs.SetInt("cubeSoundType", 1);
+        PlayerPrefs.SetString("macroAlg3", "R2");
+        PlayerPrefs.SetInt("viewReturn", 0);
         CubingSettings.LoadSettings();
         Assert.False(CubingSettings.viewReturn || screen.viewReturn.isOn);
         Assert.Equal((7f, false, SoundList.CubeSoundType.Standard_90s_Cube, "R2"),
             (CubingSettings.turnSpeed, CubingSettings.timerEnabled, CubingSettings.cubeSoundType, CubingSettings.alg3));
         Assert.Equal((7f, false, 1, "R2"), (screen.turnSpeed.value, screen.timerEnabled.isOn, screen.cubeSoundType.value, screen.macroAlg3.text));
-        Assert.Equal(-1, Prefs.GetFloat("uiScale", -1));
+        Assert.Equal(-1, PlayerPrefs.GetFloat("uiScale", -1));
 
         screen.turnVolume.value = 0.25f;
         screen.inspectionTime.value = 8;
-        Assert.Equal(0.25f, Prefs.GetFloat("turnVolume", -1));
-        Assert.Equal(8, Prefs.GetInt("inspectionTime", -1));
+        Assert.Equal(0.25f, PlayerPrefs.GetFloat("turnVolume", -1));
+        Assert.Equal(8, PlayerPrefs.GetInt("inspectionTime", -1));
         screen.outerSliceTurns.isOn = false;
-        Assert.Equal(0, Prefs.GetInt("outerSliceTurns", -1));
-        Assert.Equal(1, Prefs.GetFloat("uiScale", -1));
+        Assert.Equal(0, PlayerPrefs.GetInt("outerSliceTurns", -1));
+        Assert.Equal(1, PlayerPrefs.GetFloat("uiScale", -1));
 
         PlayerPrefs.DeleteAll();
         CubingSettings.turnSpeed = 5;
