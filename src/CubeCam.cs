@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class CubeCam : MonoBehaviour
@@ -44,14 +43,14 @@ public class CubeCam : MonoBehaviour
 			targetTransform.localPosition = -Vector3.forward * 4f;
 		}
 		// Scaling the parent by cube size scales the 3 or 4 unit resting distance with the puzzle.
-		targetTransform.parent.localScale = Vector3.one * (float)Session.activeSession.cube.cubeSize;
+		targetTransform.parent.localScale = Vector3.one * Session.activeSession.cube.cubeSize;
 		targetTransform.parent.eulerAngles = new Vector3(CubingSettings.restingViewAngle.x, CubingSettings.restingViewAngle.y, 0f);
 		// Eases about a third of the remaining gap per second; the settings screen snaps instead.
-		base.transform.position = Vector3.Lerp(base.transform.position, targetTransform.position, Time.deltaTime * 3f);
-		base.transform.rotation = targetTransform.rotation;
+		transform.position = Vector3.Lerp(transform.position, targetTransform.position, Time.deltaTime * 3f);
+		transform.rotation = targetTransform.rotation;
 		if (GlobalStuff.state == GlobalState.SettingsScreen)
 		{
-			base.transform.position = targetTransform.position;
+			transform.position = targetTransform.position;
 		}
 	}
 
@@ -70,60 +69,60 @@ public class CubeCam : MonoBehaviour
 			lastScreenWidth = Screen.width;
 			lastScreenHeight = Screen.height;
 		}
-		float num = cam.fieldOfView / 2f;
+		float halfVertFOV = cam.fieldOfView / 2f;
 		// Horizontal half-FOV from the vertical FOV and aspect, e.g. 60° at 16:9 gives about
 		// 45.7°.
-		float num2 = 57.29578f * (2f * Mathf.Atan(Mathf.Tan(cam.fieldOfView * ((float)Math.PI / 180f) / 2f) * cam.aspect)) / 2f;
-		float num3 = 0f;
+		float halfHorizFOV = Mathf.Rad2Deg * (2f * Mathf.Atan(Mathf.Tan(cam.fieldOfView * Mathf.Deg2Rad / 2f) * cam.aspect)) / 2f;
+		float distance = 0f;
 		float size = Session.activeSession.cube.cubeTemplate.size;
-		Vector3 localPos = new Vector3(-0.5f, -0.5f, 0.5f) * size;
-		Vector3 localPos2 = new Vector3(0.5f, -0.5f, 0.5f) * size;
-		Vector3 localPos3 = new Vector3(-0.5f, 0.5f, 0.5f) * size;
-		Vector3 localPos4 = new Vector3(0.5f, 0.5f, 0.5f) * size;
-		Vector3 localPos5 = new Vector3(-0.5f, -0.5f, -0.5f) * size;
-		Vector3 localPos6 = new Vector3(0.5f, -0.5f, -0.5f) * size;
-		Vector3 localPos7 = new Vector3(-0.5f, 0.5f, -0.5f) * size;
-		Vector3 localPos8 = new Vector3(0.5f, 0.5f, -0.5f) * size;
-		num3 = CalcDist(helper.InverseTransformPoint(localPos), num, num2, num3);
-		num3 = CalcDist(helper.InverseTransformPoint(localPos2), num, num2, num3);
-		num3 = CalcDist(helper.InverseTransformPoint(localPos3), num, num2, num3);
-		num3 = CalcDist(helper.InverseTransformPoint(localPos4), num, num2, num3);
-		num3 = CalcDist(helper.InverseTransformPoint(localPos5), num, num2, num3);
-		num3 = CalcDist(helper.InverseTransformPoint(localPos6), num, num2, num3);
-		num3 = CalcDist(helper.InverseTransformPoint(localPos7), num, num2, num3);
-		num3 = CalcDist(helper.InverseTransformPoint(localPos8), num, num2, num3);
+		Vector3 corner1 = new Vector3(-0.5f, -0.5f, 0.5f) * size;
+		Vector3 corner2 = new Vector3(0.5f, -0.5f, 0.5f) * size;
+		Vector3 corner3 = new Vector3(-0.5f, 0.5f, 0.5f) * size;
+		Vector3 corner4 = new Vector3(0.5f, 0.5f, 0.5f) * size;
+		Vector3 corner5 = new Vector3(-0.5f, -0.5f, -0.5f) * size;
+		Vector3 corner6 = new Vector3(0.5f, -0.5f, -0.5f) * size;
+		Vector3 corner7 = new Vector3(-0.5f, 0.5f, -0.5f) * size;
+		Vector3 corner8 = new Vector3(0.5f, 0.5f, -0.5f) * size;
+		distance = CalcDist(helper.InverseTransformPoint(corner1), halfVertFOV, halfHorizFOV, distance);
+		distance = CalcDist(helper.InverseTransformPoint(corner2), halfVertFOV, halfHorizFOV, distance);
+		distance = CalcDist(helper.InverseTransformPoint(corner3), halfVertFOV, halfHorizFOV, distance);
+		distance = CalcDist(helper.InverseTransformPoint(corner4), halfVertFOV, halfHorizFOV, distance);
+		distance = CalcDist(helper.InverseTransformPoint(corner5), halfVertFOV, halfHorizFOV, distance);
+		distance = CalcDist(helper.InverseTransformPoint(corner6), halfVertFOV, halfHorizFOV, distance);
+		distance = CalcDist(helper.InverseTransformPoint(corner7), halfVertFOV, halfHorizFOV, distance);
+		distance = CalcDist(helper.InverseTransformPoint(corner8), halfVertFOV, halfHorizFOV, distance);
 		// Never closer than minDist plus 0.2.
-		num3 = Mathf.Max(minDist + 0.2f, num3);
+		distance = Mathf.Max(minDist + 0.2f, distance);
 		// Offset fades in between minDist and twice minDist, e.g. minDist 0.4 and distance 0.6
 		// gives half the offset.
-		currentOffset = Vector3.Lerp(Vector3.zero, offset, Mathf.Clamp(Mathf.InverseLerp(minDist, minDist * 2f, num3), 0f, 1f));
-		cam.transform.position = Session.activeSession.cube.transform.position + currentOffset - base.transform.forward * num3;
+		currentOffset = Vector3.Lerp(Vector3.zero, offset, Mathf.Clamp(Mathf.InverseLerp(minDist, minDist * 2f, distance), 0f, 1f));
+		cam.transform.position = Session.activeSession.cube.transform.position + currentOffset - transform.forward * distance;
 	}
 
 	private float CalcDist(Vector3 localPos, float halfVertFOV, float halfHorizFOV, float greatestDist)
 	{
 		// Splits the point into its vertical (YZ) and horizontal (XY) planes, fitting each against
 		// its own half-FOV.
-		Vector3 normalized = new Vector3(0f, localPos.y, localPos.z).normalized;
-		Vector3 normalized2 = new Vector3(localPos.x, localPos.y, 0f).normalized;
-		float magnitude = new Vector3(0f, localPos.y, localPos.z).magnitude;
-		float magnitude2 = new Vector3(localPos.x, localPos.y, 0f).magnitude;
-		float camAng = Vector3.Angle(normalized, -base.transform.forward);
-		float camAng2 = Vector3.Angle(normalized2, -base.transform.forward);
-		magnitude += radiusExtend.y;
-		magnitude2 += radiusExtend.x;
-		greatestDist = Mathf.Max(greatestDist, Dist2(halfVertFOV, camAng, magnitude));
-		greatestDist = Mathf.Max(greatestDist, Dist2(halfHorizFOV, camAng2, magnitude2));
+		Vector3 vertDir = new Vector3(0f, localPos.y, localPos.z).normalized;
+		Vector3 horizDir = new Vector3(localPos.x, localPos.y, 0f).normalized;
+		float vertLen = new Vector3(0f, localPos.y, localPos.z).magnitude;
+		float horizLen = new Vector3(localPos.x, localPos.y, 0f).magnitude;
+		float vertAngle = Vector3.Angle(vertDir, -transform.forward);
+		float horizAngle = Vector3.Angle(horizDir, -transform.forward);
+		vertLen += radiusExtend.y;
+		horizLen += radiusExtend.x;
+		greatestDist = Mathf.Max(greatestDist, DistToFit(halfVertFOV, vertAngle, vertLen));
+		greatestDist = Mathf.Max(greatestDist, DistToFit(halfHorizFOV, horizAngle, horizLen));
 		return greatestDist;
 	}
 
-	private float Dist2(float halfFOV, float camAng, float edgeLen)
+	private float DistToFit(float halfFOV, float camAng, float edgeLen)
 	{
 		// Law of sines, with distance opposite the remaining angle, e.g. half-FOV 30°, angle 90°,
 		// length 1 gives 1.73.
-		float num = 180f - (camAng + halfFOV);
-		halfFOV *= (float)Math.PI / 180f;
-		num *= (float)Math.PI / 180f;
-		return edgeLen / Mathf.Sin(halfFOV) * Mathf.Sin(num);
+		float remainingAngle = 180f - (camAng + halfFOV);
+		halfFOV *= Mathf.Deg2Rad;
+		remainingAngle *= Mathf.Deg2Rad;
+		return edgeLen / Mathf.Sin(halfFOV) * Mathf.Sin(remainingAngle);
 	}
 }
