@@ -59,11 +59,11 @@ public static class CubeNotation {
         instruction.isWait = false;
         instruction.waitTime = 0;
         instruction.silent = false;
-        bool attributeFound = false;
+        bool reversed = false;
         if(fullTurnInstruction[0] == '!') { //Checks if the turn starts off with a reversal symbol; called an EXCLAMATION, or BANG!
             // The reversal is applied after the apostrophes, so "!R'" ends with the same angle as
             // "R".
-            attributeFound = true;
+            reversed = true;
             fullTurnInstruction = fullTurnInstruction.Substring(1);   //Removes the reversal symbol.
         }
         //Define trackers for the different aspects of a turn.
@@ -140,7 +140,7 @@ public static class CubeNotation {
             }
         }
         
-        if(attributeFound) { //If it's reversed...
+        if(reversed) { //If it's reversed...
             instruction.turnAngle *= (-1);
         }
         

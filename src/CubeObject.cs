@@ -34,8 +34,8 @@ public class CubeObject : ScriptableObject {
 		c.size = sourcePreset.size;
 		c.blockColour = sourcePreset.blockColour;
 		
-		c.faces = new CubeFaceData[(sourcePreset.faces.Length)];
-		for(int i = 0; i < ((sourcePreset.faces.Length)); i++) {
+		c.faces = new CubeFaceData[sourcePreset.faces.Length];
+		for(int i = 0; i < sourcePreset.faces.Length; i++) {
 			CubeFaceData curFace = new CubeFaceData();
 			curFace.color = sourcePreset.faces[i].color;
 			curFace.image = sourcePreset.faces[i].image;

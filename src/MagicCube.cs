@@ -118,7 +118,7 @@ public class MagicCube : MonoBehaviour {
 
 
         // Generate pieces:
-        float offset = (float)cubeSize / 2f - 0.5f;
+        float offset = cubeSize / 2f - 0.5f;
 
         for (int x = 0; x < cubeSize; x++) {
             for (int y = 0; y < cubeSize; y++) {
@@ -343,22 +343,22 @@ public class MagicCube : MonoBehaviour {
             // Turn speed rises by 1.5 per queued turn, capped at five times the base speed. With
             // turnSpeed 4 and 3 turns queued the rate is 8.5, so a turn takes about 0.12 s; with
             // 20 queued it is capped at 20.
-            float err = CubingSettings.turnSpeed + turnQueue.Count * 1.5f;
-            err = Mathf.Min(err, CubingSettings.turnSpeed * 5f);
+            float turnRate = CubingSettings.turnSpeed + turnQueue.Count * 1.5f;
+            turnRate = Mathf.Min(turnRate, CubingSettings.turnSpeed * 5f);
             bool animationFinished = false;
 
-            turnAnimation.interpolant += Time.deltaTime * err;
+            turnAnimation.interpolant += Time.deltaTime * turnRate;
             if (!turnAnimation.playedSound) {
                 turnAnimation.playedSound = true;
                 audioSource.clip = SoundList.GetTurnSFX(Mathf.Abs(turnAnimation.turnAngle) > 1);
                 if (CubingSettings.cubeSoundType == SoundList.CubeSoundType.Standard_90s_Cube) {
                     // Pitch is randomised and raised slightly with the current turn rate, so fast
                     // queues sound higher; volume scales with the turn volume setting.
-                    audioSource.pitch = Random.Range(0.8f, 1f) + (0.015f * err);
+                    audioSource.pitch = Random.Range(0.8f, 1f) + (0.015f * turnRate);
                     audioSource.volume = Random.Range(0.9f, 1f) * CubingSettings.turnVolume;
                 }
                 else {
-                    audioSource.pitch = Random.Range(0.95f, 1f) + (0.005f * err);
+                    audioSource.pitch = Random.Range(0.95f, 1f) + (0.005f * turnRate);
                     audioSource.volume = 0.6f * Random.Range(0.9f, 1f) * CubingSettings.turnVolume;
                 }
                 audioSource.Play();
